@@ -57,11 +57,11 @@ namespace Braletor.Goujianwu.Revit.Plugin.Services
             {
                 var contentResult = await RfaService.GetContentDetail(spaceId, partitionId, contentId, null);
                 // Any non-ok result ends the apply silently, with no type picker shown.
-                if (contentResult.Result != Result.ok)
+                if (contentResult.Result != Result.Success)
                     return;
                 ViewService.SelectFamilyType(contentResult.Data, familyTypeNameResult =>
                 {
-                    if (familyTypeNameResult.Result != Result.ok)
+                    if (familyTypeNameResult.Result != Result.Success)
                         return;
                     // The content name is parsed as a file name so the family name keeps its
                     // extension, which Recognize splits and renames.

@@ -11,7 +11,6 @@ using System.Dynamic;
 using System.Linq;
 using System.Reflection;
 using System.Web.Script.Serialization;
-using Braletor.Goujianwu.Revit.Plugin.Components.Docking.UICommand.GoujianwuButton;
 
 namespace Braletor.Goujianwu.Revit.Plugin.Commands.Dynamic
 {

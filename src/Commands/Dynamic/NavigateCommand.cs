@@ -8,11 +8,8 @@ using System;
 using System.Diagnostics;
 using Braletor.Goujianwu.Core.Entities.Misc;
 using Braletor.Goujianwu.Core.Interfaces;
-using Braletor.Goujianwu.Revit.Plugin.Components.Docking.UICommand.GoujianwuButton;
-using Braletor.Goujianwu.Revit.Plugin.Helper;
 using Braletor.Goujianwu.Tools.Function;
 using Braletor.Goujianwu.Tools.IoC;
-using Braletor.Goujianwu.UI.Mixins;
 
 
 namespace Braletor.Goujianwu.Revit.Plugin.Commands.Dynamic
