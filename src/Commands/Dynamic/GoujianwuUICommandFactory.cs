@@ -24,7 +24,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Commands.Dynamic
         {
             // Two attributed classes whose CommandType values differ only in case map to the same
             // key, and ToDictionary throws.
-            ValidTypes = Assembly.GetExecutingAssembly().GetTypes()
+            ValidTypes = LoadableTypes()
                 .Where(type => typeof(GoujianwuUICommand).IsAssignableFrom(type))
                 .Select(type => new Tuple<Type, GoujianwuCommandAttribute>(type, type.GetCustomAttributes(typeof (GoujianwuCommandAttribute), false).Cast<GoujianwuCommandAttribute>().FirstOrDefault()))
                 .Where(tuple => tuple.Item2 != null)
@@ -32,6 +32,22 @@ namespace Braletor.Goujianwu.Revit.Plugin.Commands.Dynamic
         }
 
         private IDictionary<string, Type> ValidTypes { get; }
+
+        /// <summary>
+        /// The assembly's types. Where WPF is absent (Mono) the WPF-bound types cannot load, and the
+        /// scan keeps to the dynamic commands' own namespace.
+        /// </summary>
+        private static IEnumerable<Type> LoadableTypes()
+        {
+            try
+            {
+                return Assembly.GetExecutingAssembly().GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(type => type != null && type.Namespace == typeof(GoujianwuUICommand).Namespace);
+            }
+        }
 
         public object GetObject(string json)
         {
