@@ -1,7 +1,8 @@
 /*
  * A document's recent-family list: its families stamped with a last-use time, most recently used
- * first, at most maxCount of them.
+ * first, at most maxCount of them, each entry's FamilyPlaced wired to familyPlaced.
  */
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -13,7 +14,8 @@ namespace Braletor.Goujianwu.Revit.Plugin.Recent
 {
     internal class FamilyDataCollection : List<FamilyData>
     {
-        public FamilyDataCollection(Document document, int maxCount, System.Drawing.Size size)
+        public FamilyDataCollection(Document document, int maxCount, System.Drawing.Size size,
+            EventHandler familyPlaced = null)
         {
             Document = document;
             AddRange(new FilteredElementCollector(document).OfClass(typeof(Family)).Cast<Family>()
@@ -22,6 +24,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Recent
                 .OrderByDescending(item => item.Time)
                 .Take(maxCount)
                 .Select(item => FamilyData.Create(item.Family, size)));
+            ForEach(data => data.FamilyPlaced += familyPlaced);
         }
 
         private Document Document { get; }

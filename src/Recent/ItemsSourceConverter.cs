@@ -2,13 +2,16 @@
  * Turns the gallery's bound list of family entries into ribbon buttons, reusing the buttons made
  * on the previous call so each refresh rebuilds only what is missing. Convert keeps the first
  * buttons from the cached list, rebinds them to the entries at the same positions, appends newly
- * made buttons for the remaining entries, and stores the result as the new cache.
+ * made buttons for the remaining entries, and stores the result as the new cache. A click places
+ * the entry's family through PlaceRecentFamilyCommand.
  */
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Data;
+using System.Windows.Input;
 using Autodesk.Windows;
+using Braletor.Goujianwu.Revit.Plugin.Commands;
 using Braletor.Goujianwu.Revit.Plugin.Interfaces;
 using Braletor.Goujianwu.Tools.IoC;
 using Braletor.Goujianwu.Tools.Logger;
@@ -82,16 +85,23 @@ namespace Braletor.Goujianwu.Revit.Plugin.Recent
                         });
         }
         /// <summary>
-        /// Image, label and tooltip all come from the entry, so a reused button fully takes on its
-        /// new entry's look.
+        /// Image, label, tooltip and the command's parameter all come from the entry, so a reused
+        /// button fully takes on its new entry's look and places its family.
         /// </summary>
-        private static void SetButton(RibbonButton button, FamilyData data)
+        private void SetButton(RibbonButton button, FamilyData data)
         {
+            button.CommandHandler = PlaceCommand;
+            button.CommandParameter = data;
             button.LargeImage = data.Thumbnail;
             button.ShowImage = true;
             button.Text = data.FamilyName;
             button.ToolTip = data.FamilyName;
         }
         List<RibbonButton> Buttons { get; set; } = new List<RibbonButton>();
+
+        /// <summary>The gallery buttons' command, which places the clicked entry's family.</summary>
+        private ICommand PlaceCommand => _placeCommand ?? (_placeCommand = Container.Default.Create<PlaceRecentFamilyCommand>());
+
+        private ICommand _placeCommand;
     }
 }

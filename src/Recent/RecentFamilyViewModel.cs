@@ -278,11 +278,12 @@ namespace Braletor.Goujianwu.Revit.Plugin.Recent
                             gallery.RowsInWindowMode = 1;
                             gallery.ShowImage = true;
                             gallery.ItemTemplate = ((DataTemplate)RecentResources["FamilyGalleryItemTemplate"]);
-                            // Binds to this view model's Items, so
-                            // OnPropertyChanged(nameof(Items)) is what pushes list changes into
-                            // the gallery.
+                            // Binds to this view model's Items, turned into buttons by the
+                            // converter, so OnPropertyChanged(nameof(Items)) is what pushes list
+                            // changes into the gallery.
                             gallery.ItemsBinding = new Binding
-                            { Source = this, Path = new PropertyPath("Items"), Mode = BindingMode.OneWay };
+                            { Source = this, Path = new PropertyPath("Items"), Mode = BindingMode.OneWay,
+                                Converter = Container.Default.Create<ItemsSourceConverter>() };
                         });
                 });
         }
@@ -345,7 +346,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Recent
                 Info("Document Changed To:" + document.PathName);
                 // The new collection argument is built on every call, even when an existing entry
                 // is kept. An existing entry is validated instead of being rebuilt.
-                Families.AddOrUpdate(CurrentDocument, new FamilyDataCollection(document, MaxItemCount, ItemSize),
+                Families.AddOrUpdate(CurrentDocument, new FamilyDataCollection(document, MaxItemCount, ItemSize, (o, args) => Current = (FamilyData)o),
                     (key, collection) =>
                     {
                         collection.Validate();
