@@ -5,11 +5,8 @@
  */
 using System;
 using System.Drawing;
-using System.Drawing.Imaging;
-using System.IO;
 using System.Linq;
 using System.Windows.Media;
-using System.Windows.Media.Imaging;
 using Autodesk.Revit.DB;
 using Braletor.Goujianwu.Core;
 using Braletor.Goujianwu.Revit.Plugin.EventHandlers;
@@ -63,16 +60,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Recent
         private ImageSource CreateThumbnail()
         {
             using (var bitmap = Family.GetFamilySymbols().FirstOrDefault()?.GetPreviewImage(Size))
-            {
-                if (bitmap == null)
-                    return null;
-                using (var stream = new MemoryStream())
-                {
-                    bitmap.Save(stream, ImageFormat.Png);
-                    stream.Position = 0;
-                    return BitmapFrame.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
-                }
-            }
+                return bitmap?.ToImageSource();
         }
     }
 }

@@ -2,10 +2,7 @@
  * Puts the rows of Common/RibbonConfig.csv on the add-in's tab, in its public panel: each item
  * with its text, tooltip, images from the resources, command and shortcut.
  */
-using System.Drawing.Imaging;
-using System.IO;
 using System.Windows.Media;
-using System.Windows.Media.Imaging;
 using Autodesk.Windows;
 using Braletor.Goujianwu.Revit.Plugin.Interfaces;
 using Braletor.Goujianwu.Revit.Plugin.Mixins;
@@ -50,16 +47,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Ribbon
             item.SetShortCut(row.ShortCut);
         }
 
-        private static ImageSource ImageOf(string resourceName)
-        {
-            if (!(Resources.ResourceManager.GetObject(resourceName, Resources.Culture) is System.Drawing.Bitmap bitmap))
-                return null;
-            using (var stream = new MemoryStream())
-            {
-                bitmap.Save(stream, ImageFormat.Png);
-                stream.Position = 0;
-                return BitmapFrame.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
-            }
-        }
+        private static ImageSource ImageOf(string resourceName) =>
+            (Resources.ResourceManager.GetObject(resourceName, Resources.Culture) as System.Drawing.Bitmap)?.ToImageSource();
     }
 }
