@@ -42,6 +42,9 @@ namespace Braletor.Goujianwu.Revit.Plugin.Tests
             return record;
         }
 
+        /// <summary>A family type as "Family Type", null for none.</summary>
+        public static string Name(Autodesk.Revit.DB.FamilySymbol symbol) => symbol == null ? null : $"{symbol.Family.Name} {symbol.Name}";
+
         public static string WaitFor(string file)
         {
             for (var i = 0; i < 100 && !File.Exists(file); i++)

@@ -82,7 +82,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Tests
             Host.View.PickedTypeName = "Y";
             Service.Apply(new Stubs.Content { Id = new EntityId(22), SpaceId = new EntityId(1), PartitionId = new EntityId(2) });
             Host.Idle();
-            Assert.Equal("Window Y", $"{Placed(document).Last().Family.Name} {Placed(document).Last().Name}");
+            Assert.Equal("Window Y", HostFixture.Name(Placed(document).Last()));
         }
 
         [Fact]
@@ -107,7 +107,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Tests
             Apply(24);
             Content(25, "Desk.rfa", "A", "B");
             Apply(25);
-            Assert.Equal("Desk (1) A", $"{Placed(document).Last().Family.Name} {Placed(document).Last().Name}");
+            Assert.Equal("Desk (1) A", HostFixture.Name(Placed(document).Last()));
             Assert.True(File.Exists(Staged(25, "Desk (1).rfa")));
 
             // A system family: its one type has a blank name.
@@ -119,7 +119,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Tests
             });
             Content(27, "Wall.rfa");
             Apply(27);
-            Assert.Equal("Wall (1) Wall (1)", $"{Placed(document).Last().Family.Name} {Placed(document).Last().Name}");
+            Assert.Equal("Wall (1) Wall (1)", HostFixture.Name(Placed(document).Last()));
         }
 
         [Fact]
@@ -210,7 +210,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Tests
             Host.UIApp.DoDragDrop(new FamilyInstancePlacingData { FamilyFilePath = file, FamilyTypeName = "B" },
                 Container.Default.Create<PlaceFamilyDropHandler>());
             Host.Idle();
-            Assert.Equal("Stool B", $"{Placed(document).Single().Family.Name} {Placed(document).Single().Name}");
+            Assert.Equal("Stool B", HostFixture.Name(Placed(document).Single()));
         }
     }
 }

@@ -80,9 +80,9 @@ namespace Braletor.Goujianwu.Revit.Plugin.Tests
                 return placed.Count == 1 ? instance.Symbol : null;
             }
 
-            Assert.Equal("Single A", Click(items.First(data => data.FamilyName == "Single")) is FamilySymbol one ? $"{one.Family.Name} {one.Name}" : null);
+            Assert.Equal("Single A", HostFixture.Name(Click(items.First(data => data.FamilyName == "Single"))));
             Host.View.PickedTypeName = "B";
-            Assert.Equal("Two+ B", Click(items.First(data => data.FamilyName == "Two+")) is FamilySymbol two ? $"{two.Family.Name} {two.Name}" : null);
+            Assert.Equal("Two+ B", HostFixture.Name(Click(items.First(data => data.FamilyName == "Two+"))));
             Host.View.PickedTypeName = null;
             var gone = items.First(data => data.FamilyName == "Gone");
             document.Transaction("Rename", () => ((Family) document.GetElement(gone.FamilyId)).Name = "Other");
