@@ -66,6 +66,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Tests
             var items = new FamilyDataCollection(document, 42, new Size(60, 60));
             var command = Container.Default.Create<PlaceRecentFamilyCommand>();
             var tasks = Container.Default.Resolve<IFamilyTaskService>();
+            var sent = Host.Analyze.Sent.Count;
             FamilySymbol Click(FamilyData data)
             {
                 var placed = new List<object>();
@@ -92,6 +93,8 @@ namespace Braletor.Goujianwu.Revit.Plugin.Tests
             Assert.Null(Click(gone));
             command.Execute(deleted);
             Assert.Equal(0, Host.Idle());
+            Assert.Equal(new[] { "ClickRecentFamily Single", "ClickRecentFamily Two+", "ClickRecentFamily Deleted" },
+                Host.Analyze.Sent.Skip(sent).Select(entity => $"{entity.Event} {entity.Path}"));
         }
     }
 }

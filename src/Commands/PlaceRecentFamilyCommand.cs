@@ -102,7 +102,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Commands
             CanExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
 
-        public string UIEvent { get; set; }
+        public string UIEvent { get; set; } = "ClickRecentFamily";
         public string Path { get; set; }
     }
 }
