@@ -162,6 +162,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Tests
             document.Transaction("Load", () => document.LoadFamily(file, null, out family));
             var types = family.GetFamilySymbols().ToList();
             types[0].WriteData<GoujianwuFamilyEntity, string>(GoujianwuFamilyEntity.RfaIdFieldName, "30");
+            document.Transaction("Open", () => Assert.False(types[1].WriteData<GoujianwuFamilyEntity, string>(GoujianwuFamilyEntity.RfaIdFieldName, "30")));
             Assert.Equal(types[0].Id.IntegerValue, cache.GetFamilySymbolId(30, "T1"));
             document.Transaction("Rename", () => types[1].Name = "T3");
             Assert.True(cache.HasFamilySymbol("Lamp", "T3"));
@@ -177,6 +178,21 @@ namespace Braletor.Goujianwu.Revit.Plugin.Tests
             Host.UIApp.CloseActiveDocument();
             Assert.False(scanning.HasFamilySymbol("Lamp", "T1"));
             Assert.Null(cache.GetFamilySymbolId(30, "T1"));
+
+            // A background document's changes and closing leave the current cache as it is.
+            void Load(Document into, string path) => into.Transaction("Load", () => into.LoadFamily(path, null, out _));
+            var background = Open("CacheC");
+            var current = Open("CacheB");
+            Load(background, Content(34, "Bulb.rfa", "X"));
+            Assert.False(cache.HasFamilySymbol("Bulb", "X"));
+            Load(current, Content(35, "Fan.rfa", "F1"));
+            Host.UIApp.Application.CloseDocument(background);
+            Assert.True(cache.HasFamilySymbol("Fan", "F1"));
+
+            // Unsaved documents, which have no path, keep apart.
+            Load(Host.UIApp.OpenAndActivateDocument("").Document, file);
+            Host.UIApp.OpenAndActivateDocument("");
+            Assert.False(cache.HasFamilySymbol("Lamp", "T1"));
         }
 
         [Fact]
@@ -200,6 +216,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Tests
             Assert.Same(b, Place(new FamilyInstancePlacingData { FamilySymbolId = b.Id, FamilyId = b.Family.Id, FamilyTypeName = "A" }));
             Assert.Same(b, Place(new FamilyInstancePlacingData { FamilyId = b.Family.Id, FamilyTypeName = "B" }));
             Assert.Same(b.Family.GetFamilySymbols().First(), Place(new FamilyInstancePlacingData { FamilyId = a.Family.Id, FamilyTypeName = "Z" }));
+            Assert.Equal("Bench A", HostFixture.Name(document.LoadFamilySymbol(Content(33, "Bench.rfa", "A", "B"), " ", null)));
         }
 
         [Fact]

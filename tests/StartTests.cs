@@ -72,8 +72,9 @@ namespace Braletor.Goujianwu.Revit.Plugin.Tests
             var url = Path.Combine(fixture.Folder, "open");
             var record = fixture.Script(url);
             fixture.Script(url + "?user=1", record);
-            string Row(string type, string auth) => $"Button,Web,\"{{\"\"type\"\":\"\"{type}\"\",\"\"command\"\":{{\"\"url\"\":\"\"{url}\"\",\"\"auth\"\":{auth},\"\"title\"\":\"\"Web\"\"}}}}\"";
-            var rows = RibbonConfig.Parse(new[] { "Type,Name,Command", Row("Navigate", "false"), Row("Navigate", "true"), Row("Other", "false") });
+            string Row(string type, string auth) => $"Button,Web,\"{{\"\"type\"\":\"\"{type}\"\",\"\"command\"\":{{\"\"url\"\":\"\"{url}\"\",{auth}\"\"title\"\":\"\"Web\"\"}}}}\"";
+            var rows = RibbonConfig.Parse(new[] { "Type,Name,Command", Row("Navigate", "\"\"auth\"\":false,"), Row("Navigate", "\"\"auth\"\":true,"),
+                Row("Other", ""), Row("Navigate", "") });
 
             string Open(RibbonConfig row)
             {
@@ -88,6 +89,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Tests
             Assert.Equal(url, Open(rows[1]));
             Host.Users.SingleSignOnSucceeds = true;
             Assert.Null(rows[2].CreateCommand());
+            Assert.Equal(url, Open(rows[3]));
         }
 
         [Fact]

@@ -17,6 +17,7 @@ using Braletor.Goujianwu.Revit.Plugin.Mixins;
 using Braletor.Goujianwu.Revit.Plugin.Schemas;
 using Braletor.Goujianwu.Tools.IoC;
 using System;
+using System.Threading.Tasks;
 
 namespace Braletor.Goujianwu.Revit.Plugin.EventHandlers
 {
@@ -216,14 +217,15 @@ namespace Braletor.Goujianwu.Revit.Plugin.EventHandlers
         }
 
         /// <summary>
-        /// Fetches the current user asynchronously, then writes the user id and source id onto the
-        /// family and the source id onto the type, all in one transaction. Each write is guarded
+        /// Fetches the current user off this thread and waits for it, so that the writes stay in the
+        /// external event's API context. Then it writes the user id and source id onto the family
+        /// and the source id onto the type, all in one transaction. Each write is guarded
         /// separately so one failure does not skip the rest. Nothing is written when the user
         /// lookup does not succeed.
         /// </summary>
-        private async void WriteInfo(FamilySymbol familySymbol, FamilyInstancePlacingData data, Document document)
+        private void WriteInfo(FamilySymbol familySymbol, FamilyInstancePlacingData data, Document document)
         {
-            var userResult = await this.UserService.GetUser();
+            var userResult = Task.Run(() => this.UserService.GetUser()).Result;
             if (userResult.Result == Core.Entities.Misc.Result.Success)
             {
                 document.Transaction("Write Data", () =>

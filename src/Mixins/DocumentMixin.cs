@@ -49,10 +49,11 @@ namespace Braletor.Goujianwu.Revit.Plugin.Mixins
                 {
                     FamilySymbol symbol;
                     // A blank type name takes the first type of the family file instead of a named
-                    // one.
+                    // one, loaded in this transaction.
                     if (string.IsNullOrWhiteSpace(familySymbolName))
                     {
-                        symbol = LoadFirstFamilySymbol(document, familyPath, loadOptions);
+                        ((Document) document).LoadFamily(familyPath, loadOptions, out var family);
+                        symbol = family?.GetFamilySymbols().FirstOrDefault();
                     }
                     else
                     {
@@ -117,7 +118,9 @@ namespace Braletor.Goujianwu.Revit.Plugin.Mixins
                 }
                 catch (Exception)
                 {
-                    tr.RollBack();
+                    // A Start that failed leaves nothing to roll back, and its exception is rethrown.
+                    if (tr.GetStatus() == TransactionStatus.Started)
+                        tr.RollBack();
                     throw;
                 }
             }
@@ -138,7 +141,9 @@ namespace Braletor.Goujianwu.Revit.Plugin.Mixins
                 }
                 catch (Exception)
                 {
-                    tr.RollBack();
+                    // A Start that failed leaves nothing to roll back, and its exception is rethrown.
+                    if (tr.GetStatus() == TransactionStatus.Started)
+                        tr.RollBack();
                     throw;
                 }
             }

@@ -158,11 +158,16 @@ namespace Braletor.Goujianwu.Revit.Plugin.Mixins
             }
             catch (Exception)
             {
-                // A failure rolls back the transaction this method opened, if any, and is reported
+                // A failure rolls back the transaction this method started, if any, and is reported
                 // as false rather than thrown.
-                transaction?.RollBack();
+                if (transaction?.GetStatus() == TransactionStatus.Started)
+                    transaction.RollBack();
 
                 return false;
+            }
+            finally
+            {
+                transaction?.Dispose();
             }
 
         }

@@ -35,10 +35,11 @@ namespace Braletor.Goujianwu.Revit.Plugin.Recent
                 if (!(value is List<FamilyData> items))
                     return null;
 
-                // Only entries with a FamilyId count toward how many cached buttons are kept. For
-                // example, with 5 cached buttons and 3 such entries, 3 are reused and the other 2
-                // are dropped from the cache.
-                var dataCount = items.Where(model => model.FamilyId != null).Count();
+                // Only entries with a FamilyId get buttons, and they alone count toward how many
+                // cached buttons are kept. For example, with 5 cached buttons and 3 such entries, 3
+                // are reused and the other 2 are dropped from the cache.
+                items = items.Where(model => model.FamilyId != null).ToList();
+                var dataCount = items.Count;
                 var buttons = new List<RibbonButton>();
                 buttons.AddRange(Buttons.Take(dataCount < Buttons.Count ? dataCount : Buttons.Count));
 

@@ -130,7 +130,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Recent
         #region  Private Method 
         /// <summary>
         /// Items belongs to the document last activated, so the handler returns early when that
-        /// document has no collection.
+        /// document has no collection, and applies only that document's changes.
         /// </summary>
         private void Application_DocumentChanged(object sender, DocumentChangedEventArgs e)
         {
@@ -143,6 +143,14 @@ namespace Braletor.Goujianwu.Revit.Plugin.Recent
             .QuickInitialize(Logger)
             .Run(() =>
             {
+                // Another document's list is dropped instead, and rebuilt when one of its views is
+                // next activated.
+                if (document.DocumentId() != CurrentDocument)
+                {
+                    Families.TryRemove(document.DocumentId(), out var _);
+                    return;
+                }
+
                 // Collects the families behind added Family elements and behind added family
                 // types.
                 var addedFamilyIds = e.GetAddedElementIds(FamilyFilter)
@@ -295,7 +303,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Recent
             {
                 // With entries, the gallery's own image shows the newest family. With none, the
                 // panel is removed and the gallery reset so an empty gallery is not shown.
-                if (Items.Count > 0)
+                if (Items?.Count > 0)
                 {
                     Gallery.LargeImage = Items.FirstOrDefault()?.Thumbnail;
                 }

@@ -1,10 +1,10 @@
 /*
- * Keeps a cache of family types for each open document, keyed by the document's path, that maps
+ * Keeps a cache of family types for each open document, keyed by its DocumentId(), that maps
  * each type's element id to its family name, type name and an rfa id read from stored entity data.
  * Init hooks Revit events. Activating a view points the current list at the active document's
- * cache, creating and scanning it as needed. Each document change applies added, modified and
- * deleted types to that list. Closing notes the path for the document id, and closed drops that
- * path's cache. Both lookups search only the current list, so they reflect whichever document was
+ * cache, creating and scanning it as needed. Each change of that document applies added, modified
+ * and deleted types to that list. Closing notes the key for the document id, and closed drops that
+ * key's cache. Both lookups search only the current list, so they reflect whichever document was
  * activated last.
  */
 using System;
@@ -23,7 +23,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Services
     public class FamilySymbolCache : RevitService, IFamilySymbolCache
     {
         /// <summary>
-        /// One cache per document path; TryAdd in ChangeDocument keeps an existing entry, so
+        /// One cache per document; TryAdd in ChangeDocument keeps an existing entry, so
         /// switching back to a document reuses its cache.
         /// </summary>
         private ConcurrentDictionary<string, ConcurrentDictionary<int?, FamilySymbolData>> Caches { get; } =
@@ -38,7 +38,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Services
 
         /// <summary>
         /// Bridges the closing and closed events: the closed handler has only the document id, and
-        /// this maps it to the path captured while closing.
+        /// this maps it to the key captured while closing.
         /// </summary>
         private ConcurrentDictionary<int, string> DocumentsClosing { get; } = new ConcurrentDictionary<int, string>();
 
@@ -100,6 +100,13 @@ namespace Braletor.Goujianwu.Revit.Plugin.Services
             try
             {
                 var document = e.GetDocument();
+                // Another document's cache is dropped instead, and its next activation scans it
+                // afresh.
+                if (!Caches.TryGetValue(document.DocumentId(), out var cache) || cache != DocumentFamilyList)
+                {
+                    RemoveCache(document.DocumentId());
+                    return;
+                }
                 var filter = new ElementClassFilter(typeof(FamilySymbol));
                 var added = e.GetAddedElementIds(filter);
                 // Deleted ids carry no class filter, so ids of any element are removed; ids that
@@ -132,9 +139,9 @@ namespace Braletor.Goujianwu.Revit.Plugin.Services
         {
             try
             {
-                // Captures the path now, while the document is still available, for use when the
+                // Captures the key now, while the document is still available, for use when the
                 // closed event arrives.
-                AddClosingDocument(e.DocumentId, e.Document.PathName);
+                AddClosingDocument(e.DocumentId, e.Document.DocumentId());
             }
             catch (Exception e1)
             {
@@ -148,7 +155,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Services
         /// </summary>
         private void ChangeDocument(Document document)
         {
-            if (ChangeDocument(document.PathName))
+            if (ChangeDocument(document.DocumentId()))
                 new FilteredElementCollector(document).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
                     .ToList().ForEach(symbol => AddRecord(symbol.Id.IntegerValue, symbol.Family.Name,
                         symbol.Name, Convert.ToInt64(symbol.ReadData<GoujianwuFamilyEntity, string>(
@@ -177,14 +184,16 @@ namespace Braletor.Goujianwu.Revit.Plugin.Services
         private void RemoveCache(string id) => Caches.TryRemove(id, out _);
 
         /// <summary>
-        /// Ignores ids not seen by the closing handler. Otherwise it empties the current list,
-        /// drops the cache stored for the recorded path and forgets the id.
+        /// Ignores ids not seen by the closing handler. Otherwise it empties the closed document's
+        /// cache, which is the current list when that document was activated last, drops it and
+        /// forgets the id.
         /// </summary>
         private void RemoveDocumentCache(int documentId)
         {
             if (!DocumentsClosing.ContainsKey(documentId))
                 return;
-            DocumentFamilyList.Clear();
+            if (Caches.TryGetValue(DocumentsClosing[documentId], out var cache))
+                cache.Clear();
             RemoveCache(DocumentsClosing[documentId]);
             DocumentsClosing.TryRemove(documentId, out var _);
         }

@@ -204,7 +204,9 @@ namespace Autodesk.Revit.DB
         }
 
         public string Name { get; }
-        public TransactionStatus Status { get; private set; }
+        private TransactionStatus Status { get; set; }
+
+        public TransactionStatus GetStatus() => Status;
 
         public TransactionStatus Start()
         {

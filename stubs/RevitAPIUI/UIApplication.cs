@@ -134,9 +134,10 @@ namespace Autodesk.Revit.UI
             remove => State.ViewActivated -= value;
         }
 
+        /// <summary>An empty name makes a new, unsaved document.</summary>
         public UIDocument OpenAndActivateDocument(string fileName)
         {
-            var document = Application.Documents.FirstOrDefault(d => d.PathName == fileName)
+            var document = Application.Documents.FirstOrDefault(d => d.PathName == fileName && fileName != "")
                            ?? Application.OpenDocumentFile(fileName);
             var previous = State.ActiveUIDocument?.Document.ActiveView;
             State.ActiveUIDocument = new UIDocument(document, this);

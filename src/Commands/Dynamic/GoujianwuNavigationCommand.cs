@@ -31,7 +31,8 @@ namespace Braletor.Goujianwu.Revit.Plugin.Commands.Dynamic
             // call made through base.
             base.Initialize((IDictionary<string, object>)jsonObj);
             Url = GetValue(jsonObj, "url");
-            Authenticate = GetValue(jsonObj, "auth");
+            // An absent "auth" key means no sign-on.
+            Authenticate = GetValue(jsonObj, "auth") ?? false;
         }
     }
 }
