@@ -1,5 +1,5 @@
 /*
- * External event handler that asks the injected view service to show the space with index 0 and an
+ * External event handler that asks the injected view service to show the personal space with an
  * empty string argument, logging any exception instead of letting it reach Revit.
  */
 using Autodesk.Revit.UI;
@@ -18,7 +18,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.EventHandlers
         {
             try
             {
-                this.ViewService.ShowSpace(0, "");
+                this.ViewService.ShowSpace(SpaceType.PersonalSpace, "");
             }
             catch (System.Exception e)
             {
