@@ -24,10 +24,10 @@ namespace Braletor.Goujianwu.Revit.Plugin.EventHandlers
                 return;
             }
 
-            // familyInstance here holds the active document, so null means no document is open.
-            var familyInstance = app.ActiveUIDocument?.Document;
+            // Null means no document is open.
+            var document = app.ActiveUIDocument?.Document;
 
-            if (familyInstance == null)
+            if (document == null)
             {
                 return;
             }
