@@ -52,12 +52,12 @@ namespace Braletor.Goujianwu.Revit.Plugin.Mixins
                     // one, loaded in this transaction.
                     if (string.IsNullOrWhiteSpace(familySymbolName))
                     {
-                        ((Document) document).LoadFamily(familyPath, loadOptions, out var family);
+                        document.LoadFamily(familyPath, loadOptions, out var family);
                         symbol = family?.GetFamilySymbols().FirstOrDefault();
                     }
                     else
                     {
-                        ((Document) document).LoadFamilySymbol(familyPath, familySymbolName, loadOptions, out symbol);
+                        document.LoadFamilySymbol(familyPath, familySymbolName, loadOptions, out symbol);
                     }
 
                     return symbol;
@@ -95,7 +95,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Mixins
         {
             return Transaction(document, "Load First Family Symbol", () =>
             {
-                ((Document) document).LoadFamily(familyPath, loadOptions, out var family);
+                document.LoadFamily(familyPath, loadOptions, out var family);
                 // When loading produced no family, the result is null.
                 return family?.GetFamilySymbols().FirstOrDefault();
             });
