@@ -38,7 +38,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Commands
         IViewService ViewService { get; set; }
 
         [Inject]
-        IAnalyzeService AnalyseService { get; set; }
+        IAnalyzeService AnalyzeService { get; set; }
 
         public bool CanExecute(object parameter)
         {
@@ -60,7 +60,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Commands
                     return;
                 // Sent before the family lookup, so the click is reported even if the family has
                 // since been deleted.
-                this.SendUIEvent(AnalyseService, familyData.FamilyName);
+                this.SendUIEvent(AnalyzeService, familyData.FamilyName);
                 if (!(UIApp.ActiveUIDocument?.Document?.GetElement(familyData.FamilyId) is Family family))
                     return;
                 var familySymbols = family.GetFamilySymbols().ToArray();
