@@ -76,7 +76,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Services
             App.ViewActivated += UIApp_ViewActivated;
         }
 
-        private void AddClosingDocument(int documentId, string path) => DocumentsClosing.TryAdd(documentId, path);
+        private void AddClosingDocument(int documentId, string documentKey) => DocumentsClosing.TryAdd(documentId, documentKey);
 
         /// <summary>
         /// TryAdd leaves an existing record untouched, so a duplicate id keeps its first data; if
@@ -166,12 +166,12 @@ namespace Braletor.Goujianwu.Revit.Plugin.Services
         /// Returns false only when switching throws, in which case the current list stays
         /// unchanged.
         /// </summary>
-        private bool ChangeDocument(string path)
+        private bool ChangeDocument(string documentKey)
         {
             try
             {
-                Caches.TryAdd(path, new ConcurrentDictionary<int?, FamilySymbolData>());
-                DocumentFamilyList = Caches[path];
+                Caches.TryAdd(documentKey, new ConcurrentDictionary<int?, FamilySymbolData>());
+                DocumentFamilyList = Caches[documentKey];
                 return true;
             }
             catch (Exception e)
@@ -200,7 +200,7 @@ namespace Braletor.Goujianwu.Revit.Plugin.Services
 
         private void RemoveRecord(int id) => DocumentFamilyList.TryRemove(id, out _);
 
-        private void RemoveRecords(IEnumerable<ElementId> symbols) => symbols.Select(id => id.IntegerValue).ToList()
+        private void RemoveRecords(IEnumerable<ElementId> ids) => ids.Select(id => id.IntegerValue).ToList()
             .ForEach(RemoveRecord);
 
         private void UIApp_ViewActivated(object sender, Autodesk.Revit.UI.Events.ViewActivatedEventArgs e)
