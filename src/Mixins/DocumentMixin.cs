@@ -44,22 +44,17 @@ namespace Braletor.Goujianwu.Revit.Plugin.Mixins
         internal static FamilySymbol LoadFamilySymbol(this Document document, string familyPath,
             string familySymbolName, IFamilyLoadOptions loadOptions)
         {
+            // A blank type name takes the first type of the family file instead of a named one, in
+            // that helper's own transaction, so no transaction is nested.
+            if (string.IsNullOrWhiteSpace(familySymbolName))
+            {
+                return LoadFirstFamilySymbol(document, familyPath, loadOptions);
+            }
+
             return Transaction(document, "Load Family symbol",
                 () =>
                 {
-                    FamilySymbol symbol;
-                    // A blank type name takes the first type of the family file instead of a named
-                    // one, loaded in this transaction.
-                    if (string.IsNullOrWhiteSpace(familySymbolName))
-                    {
-                        document.LoadFamily(familyPath, loadOptions, out var family);
-                        symbol = family?.GetFamilySymbols().FirstOrDefault();
-                    }
-                    else
-                    {
-                        document.LoadFamilySymbol(familyPath, familySymbolName, loadOptions, out symbol);
-                    }
-
+                    document.LoadFamilySymbol(familyPath, familySymbolName, loadOptions, out var symbol);
                     return symbol;
                 });
         }
