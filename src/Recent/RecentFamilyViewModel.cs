@@ -145,9 +145,10 @@ namespace Braletor.Goujianwu.Revit.Plugin.Recent
             {
                 // Another document's list is dropped instead, and rebuilt when one of its views is
                 // next activated.
-                if (document.DocumentId() != CurrentDocument)
+                var documentId = document.DocumentId();
+                if (documentId != CurrentDocument)
                 {
-                    Families.TryRemove(document.DocumentId(), out var _);
+                    Families.TryRemove(documentId, out var _);
                     return;
                 }
 

@@ -102,9 +102,10 @@ namespace Braletor.Goujianwu.Revit.Plugin.Services
                 var document = e.GetDocument();
                 // Another document's cache is dropped instead, and its next activation scans it
                 // afresh.
-                if (!Caches.TryGetValue(document.DocumentId(), out var cache) || cache != DocumentFamilyList)
+                var documentKey = document.DocumentId();
+                if (!Caches.TryGetValue(documentKey, out var cache) || cache != DocumentFamilyList)
                 {
-                    RemoveCache(document.DocumentId());
+                    RemoveCache(documentKey);
                     return;
                 }
                 var filter = new ElementClassFilter(typeof(FamilySymbol));
